@@ -34,6 +34,24 @@ namespace DorviRen {
 			// aapt resource value: 0x7f040005
 			public const int SlideOutRight = 2130968581;
 			
+			// aapt resource value: 0x7f040006
+			public const int anim_in = 2130968582;
+			
+			// aapt resource value: 0x7f040007
+			public const int anim_out = 2130968583;
+			
+			// aapt resource value: 0x7f040008
+			public const int anim_in_left = 2130968584;
+			
+			// aapt resource value: 0x7f040009
+			public const int anim_in_right = 2130968585;
+			
+			// aapt resource value: 0x7f04000a
+			public const int anim_out_left = 2130968586;
+			
+			// aapt resource value: 0x7f04000b
+			public const int anim_out_right = 2130968587;
+			
 			static Animation()
 			{
 			}
@@ -105,6 +123,15 @@ namespace DorviRen {
 			
 			// aapt resource value: 0x7f02000a
 			public const int VideoIcon = 2130837514;
+			
+			// aapt resource value: 0x7f02000b
+			public const int add_icon = 2130837515;
+			
+			// aapt resource value: 0x7f02000c
+			public const int gallery_background = 2130837516;
+			
+			// aapt resource value: 0x7f02000d
+			public const int image_border = 2130837517;
 			
 			static Drawable()
 			{
@@ -190,6 +217,75 @@ namespace DorviRen {
 			// aapt resource value: 0x7f070009
 			public const int videoImage = 2131165193;
 			
+			// aapt resource value: 0x7f070018
+			public const int article_categories = 2131165208;
+			
+			// aapt resource value: 0x7f070019
+			public const int article_webview = 2131165209;
+			
+			// aapt resource value: 0x7f07001a
+			public const int background_progress = 2131165210;
+			
+			// aapt resource value: 0x7f07001b
+			public const int camera_image = 2131165211;
+			
+			// aapt resource value: 0x7f07001c
+			public const int categories_gallery = 2131165212;
+			
+			// aapt resource value: 0x7f07001d
+			public const int clear_cache = 2131165213;
+			
+			// aapt resource value: 0x7f07001e
+			public const int CoverImage = 2131165214;
+			
+			// aapt resource value: 0x7f07001f
+			public const int current_date = 2131165215;
+			
+			// aapt resource value: 0x7f070020
+			public const int galleries = 2131165216;
+			
+			// aapt resource value: 0x7f070021
+			public const int gallery = 2131165217;
+			
+			// aapt resource value: 0x7f070022
+			public const int gallery_categories = 2131165218;
+			
+			// aapt resource value: 0x7f070023
+			public const int gallery_webview = 2131165219;
+			
+			// aapt resource value: 0x7f070024
+			public const int home_category_underline = 2131165220;
+			
+			// aapt resource value: 0x7f070025
+			public const int home_content_text = 2131165221;
+			
+			// aapt resource value: 0x7f070026
+			public const int home_this_category_text = 2131165222;
+			
+			// aapt resource value: 0x7f070027
+			public const int multimedia_categories = 2131165223;
+			
+			// aapt resource value: 0x7f070028
+			public const int multimedia_webview = 2131165224;
+			
+			// aapt resource value: 0x7f070029
+			public const int press_image = 2131165225;
+			
+			// aapt resource value: 0x7f07002a
+			public const int test_switcher = 2131165226;
+			
+			// aapt resource value: 0x7f07002b
+			public const int TitleText = 2131165227;
+			
+			// aapt resource value: 0x7f07002c
+			public const int toggle_scheduler = 2131165228;
+			
+			// aapt resource value: 0x7f07002d
+			public const int video_image = 2131165229;
+			
+			// aapt resource value: 0x7f07002e
+			public const int viewFlipper = 2131165230;
+			
 			static Id()
 			{
 			}
@@ -216,6 +312,21 @@ namespace DorviRen {
 			
 			// aapt resource value: 0x7f030004
 			public const int Test = 2130903044;
+			
+			// aapt resource value: 0x7f030005
+			public const int index = 2130903045;
+			
+			// aapt resource value: 0x7f030006
+			public const int test_screen = 2130903046;
+			
+			// aapt resource value: 0x7f030007
+			public const int ContentLabel = 2130903047;
+			
+			// aapt resource value: 0x7f030008
+			public const int GalleryItem = 2130903048;
+			
+			// aapt resource value: 0x7f030009
+			public const int home_category_row = 2130903049;
 			
 			static Layout()
 			{

@@ -132,7 +132,7 @@ namespace DorviRen.Entities {
     public class LatestContentsBase<T> where T: IContentBase {
 
         public DateTime LatestDate { get; set; }
-        public List<T> Contents { get; set; }
+        public List<T> Contents { get; set; } = new List<T>();
     }
 
 

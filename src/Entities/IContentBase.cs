@@ -9,8 +9,6 @@ using Android.Graphics.Drawables;
 using Android.Graphics;
 using Android.Util;
 
-using Android.Gms.Ads;
-
 namespace DorviRen.Entities
 {
 	/// <summary>

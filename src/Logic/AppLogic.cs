@@ -211,7 +211,7 @@ namespace DorviRen.Logic
             return latestArticle;
         }
 
-        public static Article GetArticle(int id, bool next, bool previous)
+        public static Article GetArticle(int id, bool next = false, bool previous = false)
         {
             var cachedArticle = AndroidCacheProvider.Current.GetItem("article",
                 id, () =>
@@ -278,7 +278,7 @@ namespace DorviRen.Logic
             return latestGallery;
         }
 
-        public static Gallery GetGallery(int id, bool next, bool previous)
+        public static Gallery GetGallery(int id, bool next = false, bool previous = false)
         {
             var cachedGallery = AndroidCacheProvider.Current.GetItem("gallery",
                     id, () =>
@@ -362,7 +362,7 @@ namespace DorviRen.Logic
             return latestMultimedia;
         }
 
-        public static Multimedia GetMultimedia(int id, bool next, bool previous)
+        public static Multimedia GetMultimedia(int id, bool next = false, bool previous = false)
         {
             var cachedMultimedia = AndroidCacheProvider.Current.GetItem("multimediaitem",
                     id, () =>
@@ -423,7 +423,7 @@ namespace DorviRen.Logic
             return GetCategories("GetMagazineCategories");
         }
 
-        public static List<Content> GetTopMagazineArticles(int? id)
+        public static List<Content> GetTopMagazineArticles(int? id = null)
         {
             return GetTopContent("GetTopMagazineArticles", id);
         }

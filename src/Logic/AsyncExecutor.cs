@@ -17,7 +17,8 @@ namespace DorviRen.Logic
         {
             High=0,
             Normal=1,
-            Low=2
+            Low=2,
+            LoadData=3
         }
 
         /// <summary>

@@ -14,7 +14,6 @@ namespace DorviRen.Logic
 {
 	public static class UIHelper
 	{
-		private static SHA1 sha1 = SHA1.Create();
 		private static List<BitmapDrawable> bitmapCache = new List<BitmapDrawable>();
 
 		public static String ReplaceUrl(String url)
@@ -44,7 +43,7 @@ namespace DorviRen.Logic
 		{
 			// The Base64 form of the SHA-1 hash has '+', '/' and '=' swapped for letters so it can
 			// serve as a cache key.
-			String hash = Convert.ToBase64String(sha1.ComputeHash(Encoding.UTF8.GetBytes(url))).Replace('+', 'A').Replace('/', 'B').Replace('=', 'C');
+			String hash = Convert.ToBase64String(SHA1.HashData(Encoding.UTF8.GetBytes(url))).Replace('+', 'A').Replace('/', 'B').Replace('=', 'C');
 			return AndroidCacheProvider.Current.GetItem<Byte[]>("bitmap", hash, () => DownloadBytes(url), null, CacheDuration.Long);
 		}
 

@@ -119,7 +119,7 @@ namespace DorviRen.Logic.Adapters {
                         g.ItemClick += (sender, e) =>
                         {
 
-                            var contentText = e.View.FindViewById<TextView>(Resource.Id.home_content_text);
+                            var contentText = e.View.FindViewById<TextView>(Resource.Id.TitleText);
                             // e.Id is the id from CategoryItemsAdapter, cast down to int.
                             categoryChanged(((int)e.Id), contentText);
 

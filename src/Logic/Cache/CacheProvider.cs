@@ -134,7 +134,12 @@ namespace DorviRen.Logic.Cache
         /// offline, so the app works without a network. Any failure is logged and yields the
         /// default.
         /// </summary>
-        public T GetItem<T>(string type, object id, Func<T> getter, T defaultValue, CacheDuration cacheDuration)
+        public T GetItem<T>(string type, Func<T> operation, T defaultValue, CacheDuration duration)
+        {
+            return GetItem(type, null, operation, defaultValue, duration);
+        }
+
+        public T GetItem<T>(string type, object id, Func<T> operation, T defaultValue, CacheDuration duration)
         {
             try
             {
@@ -143,7 +148,7 @@ namespace DorviRen.Logic.Cache
 
                 if(date != null)
                 {
-                    if(date.Value + durationDict[cacheDuration] > DateTime.Now)
+                    if(date.Value + durationDict[duration] > DateTime.Now)
                     {
                         try
                         {
@@ -153,14 +158,14 @@ namespace DorviRen.Logic.Cache
                         {
                             // A fresh entry that fails to deserialize falls back to the network as
                             // if it were missing.
-                            return GetItemWithNoCache<T>(key, getter, defaultValue);
+                            return GetItemWithNoCache<T>(key, operation, defaultValue);
                         }
                     }
                     else
                     {
                         if(HasConnection)
                         {
-                            return GetItem(key, getter);
+                            return GetItem(key, operation);
                         }
                         else
                         {
@@ -171,7 +176,7 @@ namespace DorviRen.Logic.Cache
                 }
                 else
                 {
-                    return GetItemWithNoCache<T>(key, getter, defaultValue);
+                    return GetItemWithNoCache<T>(key, operation, defaultValue);
                 }
             }
             catch (Exception ex)
@@ -182,8 +187,8 @@ namespace DorviRen.Logic.Cache
         }
 
         /// <summary>
-        /// Expects both lists ordered newest first. Old items dated strictly between the two ends
-        /// of the new list, and not already in it, are kept; the result is re-sorted newest first.
+        /// Expects both lists ordered newest first. Old items dated outside the two ends of the new
+        /// list, and not already in it, are kept; the result is re-sorted newest first.
         /// An empty new list leaves the current list unchanged.
         /// </summary>
         private static List<T> MergeContents<T>(List<T> currentContents, List<T> newContents)
@@ -196,7 +201,7 @@ namespace DorviRen.Logic.Cache
 
                 var ids = new HashSet<int>(newContents.Select(c => c.Id));
 
-                var tots = currentContents.Where(c => c.Publish < startDate && c.Publish > endDate && !ids.Contains(c.Id))
+                var tots = currentContents.Where(c => (c.Publish > startDate || c.Publish < endDate) && !ids.Contains(c.Id))
                     .Union(newContents).OrderByDescending(c => c.Publish);;
                 currentContents = tots.ToList();
             }
@@ -273,7 +278,7 @@ namespace DorviRen.Logic.Cache
             }
         }
 
-        public LatestContentsBase<T> GetLatestContent<T>(string type, DateTime date, int count, Func<DateTime, LatestContentsBase<T>> contentGetter, LatestContentsBase<T> defaultContent, CacheDuration cacheDuration)
+        public LatestContentsBase<T> GetLatestContent<T>(string type, DateTime date, int count, Func<DateTime, LatestContentsBase<T>> operation, LatestContentsBase<T> defaultValue, CacheDuration duration)
             where T : IContentBase
         {
             // List caches use their own key and skip GetKey validation.
@@ -286,9 +291,9 @@ namespace DorviRen.Logic.Cache
                     var oldContent = GetContent<List<T>>(key);
                     if(HasConnection)
                     {
-                        if(cacheDate.Value + durationDict[cacheDuration] > DateTime.Now)
+                        if(cacheDate.Value + durationDict[duration] > DateTime.Now)
                         {
-                            var newContents = GetLatestContentInternal<T>(oldContent, date, count, contentGetter, durationDict[cacheDuration]);
+                            var newContents = GetLatestContentInternal<T>(oldContent, date, count, operation, durationDict[duration]);
                             AsyncTask(() => SaveContent(key, newContents.Contents));
                             // Only the requested slice is returned, while the whole merged list is
                             // stored.
@@ -302,7 +307,7 @@ namespace DorviRen.Logic.Cache
                         }
                         else
                         {
-                            var result = GetLatestContentInternal<T>(null, date, count, contentGetter, durationDict[cacheDuration]);
+                            var result = GetLatestContentInternal<T>(null, date, count, operation, durationDict[duration]);
                             AsyncTask(() => SaveContent(key, result.Contents));
                             return result;
                         }
@@ -317,19 +322,19 @@ namespace DorviRen.Logic.Cache
                 }
                 catch
                 {
-                    return GetLatestContentWithNoCache(key, date, count, contentGetter, defaultContent, cacheDuration);
+                    return GetLatestContentWithNoCache(key, date, count, operation, defaultValue, duration);
                 }
             }
             else
             {
-                return GetLatestContentWithNoCache(key, date, count, contentGetter, defaultContent, cacheDuration);
+                return GetLatestContentWithNoCache(key, date, count, operation, defaultValue, duration);
             }
         }
 
         /// <summary>
         /// A null validDate deletes every dated entry; otherwise only entries written before it.
         /// </summary>
-        public void ClearCache(DateTime? validDate)
+        public void ClearCache(DateTime? validDate = null)
         {
             foreach(var key in GetAllCacheKeys())
             {

@@ -9,8 +9,6 @@ using Android.Util;
 using DorviRen.Entities;
 using DorviRen.Logic.Cache;
 using DorviRen.Logic;
-using DorviRen.Layouts;
-using DorviRen.Logic.Activities;
 
 namespace DorviRen.Logic.Cache
 {
