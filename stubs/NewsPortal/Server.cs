@@ -184,10 +184,6 @@ public class Server : IDisposable
         {
             return Text(400);
         }
-        if (request[0] != "GET")
-        {
-            return Text(405);
-        }
         var path = Uri.UnescapeDataString(uri.AbsolutePath).Trim('/');
         var s = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
         var api = s.Length > 1 && s[0].Equals("api", StringComparison.OrdinalIgnoreCase) ? 1 : 0;
@@ -360,7 +356,7 @@ public class Server : IDisposable
 
     private static string Reason(int status)
     {
-        return status switch { 200 => "OK", 400 => "Bad Request", 404 => "Not Found", 405 => "Method Not Allowed", _ => "Internal Server Error" };
+        return status switch { 200 => "OK", 400 => "Bad Request", 404 => "Not Found", _ => "Internal Server Error" };
     }
 }
 
