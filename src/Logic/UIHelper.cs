@@ -39,11 +39,16 @@ namespace DorviRen.Logic
 			}
 		}
 
-		public static Byte[] GetBitmapData(String url)
+		public static String GetUrlHash(String url)
 		{
 			// The Base64 form of the SHA-1 hash has '+', '/' and '=' swapped for letters so it can
 			// serve as a cache key.
-			String hash = Convert.ToBase64String(SHA1.HashData(Encoding.UTF8.GetBytes(url))).Replace('+', 'A').Replace('/', 'B').Replace('=', 'C');
+			return Convert.ToBase64String(SHA1.HashData(Encoding.UTF8.GetBytes(url))).Replace('+', 'A').Replace('/', 'B').Replace('=', 'C');
+		}
+
+		public static Byte[] GetBitmapData(String url)
+		{
+			String hash = GetUrlHash(url);
 			return AndroidCacheProvider.Current.GetItem<Byte[]>("bitmap", hash, () => DownloadBytes(url), null, CacheDuration.Long);
 		}
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Text;
 using Android.Util;
 
 namespace DorviRen.Logic.Cache
@@ -62,8 +60,7 @@ namespace DorviRen.Logic.Cache
         public string GetFileUrl(string url, CacheDuration duration)
         {
             // The same hash as UIHelper.GetBitmapData's key, under a prefix of its own.
-            var hash = Convert.ToBase64String(SHA1.HashData(Encoding.UTF8.GetBytes(url))).Replace('+', 'A').Replace('/', 'B').Replace('=', 'C');
-            var key = GetKey("file_", hash);
+            var key = GetKey("file_", UIHelper.GetUrlHash(url));
             DateTime? date = null;
 
             try
