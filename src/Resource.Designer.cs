@@ -256,9 +256,6 @@ namespace DorviRen {
 			// aapt resource value: 0x7f070024
 			public const int home_category_underline = 2131165220;
 			
-			// aapt resource value: 0x7f070025
-			public const int home_content_text = 2131165221;
-			
 			// aapt resource value: 0x7f070026
 			public const int home_this_category_text = 2131165222;
 			

@@ -197,9 +197,9 @@ namespace DorviRen.Activities
                             {
                                 return i == currentArticleId;
                             },
-                            (i) =>
+                            (i, date) =>
                             {
-                                return AppLogic.GetArticlesByCategory(i, DateTime.Now);
+                                return AppLogic.GetArticlesByCategory(i, date);
                             });
                         });
                 });
@@ -262,9 +262,9 @@ namespace DorviRen.Activities
                             {
                                 return i == currentGalleryId;
                             },
-                            (i) =>
+                            (i, date) =>
                             {
-                                return AppLogic.GetGalleriesByCategory(i, DateTime.Now);
+                                return AppLogic.GetGalleriesByCategory(i, date);
                             });
                         });
                 });
@@ -322,9 +322,9 @@ namespace DorviRen.Activities
                             {
                                 return i == currentMultimediaId;
                             },
-                            (i) =>
+                            (i, date) =>
                             {
-                                return AppLogic.GetMultimediaByCategory(i, DateTime.Now);
+                                return AppLogic.GetMultimediaByCategory(i, date);
                             });
                         });
                 });

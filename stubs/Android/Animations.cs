@@ -16,14 +16,8 @@ public class Animation : Java.Lang.Object
 
 public class TranslateAnimation : Animation
 {
-    public TranslateAnimation(float fromXDelta, float toXDelta, float fromYDelta, float toYDelta)
-    {
-        FromXDelta = fromXDelta; ToXDelta = toXDelta; FromYDelta = fromYDelta; ToYDelta = toYDelta;
-    }
-    public float FromXDelta { get; }
+    public TranslateAnimation(float fromXDelta, float toXDelta, float fromYDelta, float toYDelta) { ToXDelta = toXDelta; }
     public float ToXDelta { get; }
-    public float FromYDelta { get; }
-    public float ToYDelta { get; }
 }
 
 public static class AnimationUtils

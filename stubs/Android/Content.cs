@@ -26,7 +26,6 @@ public abstract class Context : Java.Lang.Object
         return new Java.IO.File(path);
     }
 
-    public virtual Java.IO.File DataDir => Dir("");
     public virtual Java.IO.File CacheDir => Dir("cache");
     public virtual Java.IO.File ExternalCacheDir => Android.OS.Environment.ExternalStorageState == Android.OS.Environment.MediaMounted ? Dir("sdcard/cache") : null;
     public virtual Context ApplicationContext => Android.App.Application.Instance;
@@ -62,7 +61,6 @@ public abstract class BroadcastReceiver : Java.Lang.Object
 
 public class Intent : Java.Lang.Object
 {
-    public Intent() { }
     public Intent(string action) { Action = action; }
     public string Action { get; set; }
 }

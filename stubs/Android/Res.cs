@@ -9,7 +9,7 @@ using System.Xml.Linq;
 
 namespace Android.Content.PM
 {
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum ScreenOrientation { Landscape = 0 }
 }
 
 namespace Android.Content.Res

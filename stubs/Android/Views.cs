@@ -31,13 +31,8 @@ public class View : Java.Lang.Object
     public Java.Lang.Object Tag { get; set; }
     public Animation Animation { get; private set; }
     public int Left { get; private set; }
-    public int Top { get; private set; }
     public int Width { get; private set; }
     public int Height { get; private set; }
-    public int PaddingLeft { get; private set; }
-    public int PaddingTop { get; private set; }
-    public int PaddingRight { get; private set; }
-    public int PaddingBottom { get; private set; }
     // Host side: the background set by SetBackgroundColor / SetBackgroundResource.
     public Color? BackgroundColor { get; private set; }
     public int BackgroundResource { get; private set; }
@@ -48,7 +43,7 @@ public class View : Java.Lang.Object
 
     public void SetBackgroundColor(Color color) { BackgroundColor = color; BackgroundResource = 0; }
     public void SetBackgroundResource(int resid) { BackgroundResource = resid; BackgroundColor = null; }
-    public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
+    public void SetPadding(int left, int top, int right, int bottom) { }
     public void StartAnimation(Animation animation) => Animation = animation;
     public void SetOnTouchListener(IOnTouchListener l) => touchListener = l;
     public bool DispatchTouchEvent(MotionEvent e) => touchListener != null && touchListener.OnTouch(this, e);
@@ -59,7 +54,7 @@ public class View : Java.Lang.Object
     // Gives the view its place; a group then places its children (host's draw pass).
     public void Layout(int l, int t, int r, int b)
     {
-        Left = l; Top = t; Width = r - l; Height = b - t;
+        Left = l; Width = r - l; Height = b - t;
         OnLayout(true, l, t, r, b);
     }
 
@@ -140,18 +135,17 @@ public sealed class ViewTreeObserver : Java.Lang.Object
     }
 }
 
-public enum MotionEventActions { Down = 0, Up = 1, Move = 2 }
+public enum MotionEventActions { Down = 0, Up = 1 }
 
 public sealed class MotionEvent : Java.Lang.Object
 {
     float x, y;
     public MotionEventActions Action { get; private set; }
-    public long DownTime { get; private set; }
     public long EventTime { get; private set; }
     public float GetX() => x;
     public float GetY() => y;
     public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) =>
-        new MotionEvent { DownTime = downTime, EventTime = eventTime, Action = action, x = x, y = y };
+        new MotionEvent { EventTime = eventTime, Action = action, x = x, y = y };
 }
 
 // A down then an up: OnDown, then OnFling past Android's fling speed (50 to 8000 px/s at density 1), else OnSingleTapUp.
@@ -191,7 +185,6 @@ public class LayoutInflater : Java.Lang.Object
     static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
     readonly Context context;
     public LayoutInflater(Context context) { this.context = context; }
-    public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
     public View Inflate(int resource, ViewGroup root, bool attachToRoot)
     {
@@ -204,7 +197,7 @@ public class LayoutInflater : Java.Lang.Object
     static int Dimension(string value) => value == null || value == "wrap_content" ? ViewGroup.LayoutParams.WrapContent
         : value == "fill_parent" || value == "match_parent" ? ViewGroup.LayoutParams.MatchParent
         : (int)(float.Parse(new string(value.TakeWhile(c => char.IsDigit(c) || c == '.' || c == '-').ToArray()), CultureInfo.InvariantCulture)
-            * (value.EndsWith("px") ? 1 : Resources.System.DisplayMetrics.Density));
+            * Resources.System.DisplayMetrics.Density);
 
     View Create(XElement e, ViewGroup parent)
     {
@@ -216,8 +209,6 @@ public class LayoutInflater : Java.Lang.Object
 
         if (A("id") != null) view.Id = Resources.Ref(A("id"));
         if (parent != null) view.LayoutParameters = parent.Params(Dimension(A("layout_width")), Dimension(A("layout_height")));
-        view.Visibility = A("visibility") == "gone" ? ViewStates.Gone : A("visibility") == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
-        if (A("text") != null && view is TextView text) text.Text = Resources.Text(A("text"));
         if (A("src") != null && view is ImageView image) image.SetImageResource(Resources.Ref(A("src")));
         if (A("background") is string bg)
         {

@@ -7,13 +7,11 @@ namespace Android.Webkit;
 public class WebSettings : Java.Lang.Object
 {
     public enum PluginState { On, OnDemand, Off }
-    PluginState pluginState = PluginState.Off;
     public bool JavaScriptEnabled { get; set; }
     public bool AllowFileAccess { get; set; } = true;
     public bool PluginsEnabled { get; set; }
     public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
-    public void SetPluginState(PluginState state) => pluginState = state;
-    public PluginState GetPluginState() => pluginState;
+    public void SetPluginState(PluginState state) { }
 }
 
 public class WebViewClient : Java.Lang.Object { }
@@ -22,10 +20,8 @@ public class WebView : View
 {
     public WebView(Context context) : base(context) { }
     public WebSettings Settings { get; } = new WebSettings();
-    public WebViewClient WebViewClient { get; private set; }
     // Host side: what LoadDataWithBaseURL loaded last.
     public string Html { get; private set; }
-    public string BaseUrl { get; private set; }
-    public void SetWebViewClient(WebViewClient client) => WebViewClient = client;
-    public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { BaseUrl = baseUrl; Html = data; }
+    public void SetWebViewClient(WebViewClient client) { }
+    public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) { Html = data; }
 }

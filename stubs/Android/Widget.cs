@@ -24,10 +24,9 @@ public class TextView : View
 public class ImageView : View
 {
     public enum ScaleType { FitCenter }
-    ScaleType scaleType;
     public ImageView(Context context) : base(context) { }
     public Drawable Drawable { get; private set; }
-    public void SetScaleType(ScaleType scaleType) => this.scaleType = scaleType;
+    public void SetScaleType(ScaleType scaleType) { }
     public void SetImageDrawable(Drawable drawable) => Drawable = drawable;
     public void SetImageBitmap(Bitmap bm) => Drawable = new BitmapDrawable(bm);
     public void SetImageResource(int resId) => Drawable = resId == 0 ? null : new Drawable { ResourceId = resId };

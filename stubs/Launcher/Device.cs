@@ -46,7 +46,7 @@ namespace Launcher
         Menu menu;
 
         public Activity Activity { get; private set; }
-        public TimeSpan SettleTimeout { get; set; } = TimeSpan.FromSeconds(60);
+        const int SettleSeconds = 60;
 
         // Creates the activity marked MainLauncher, or the one named, on the calling thread (the UI thread from now on),
         // calls OnCreate(null) and settles.
@@ -77,16 +77,16 @@ namespace Launcher
             RunUi(() => { decor.Layout(0, 0, size.WidthPixels, size.HeightPixels); decor.ViewTreeObserver.DispatchOnPreDraw(); });
         }
 
-        // Runs queued UI actions and draws until nothing is queued and no task runs (at most SettleTimeout).
+        // Runs queued UI actions and draws until nothing is queued and no task runs (at most SettleSeconds).
         public void Settle()
         {
-            var end = DateTime.UtcNow + SettleTimeout;
+            var end = DateTime.UtcNow.AddSeconds(SettleSeconds);
             while (true)
             {
                 while (Looper.MainLooper.TryTake(out var action)) RunUi(action);
                 Draw();
                 if (scheduler.Running == 0 && !Looper.MainLooper.HasQueued) return;
-                if (DateTime.UtcNow > end) { Console.Error.WriteLine("launcher: still busy after " + SettleTimeout); return; }
+                if (DateTime.UtcNow > end) { Console.Error.WriteLine("launcher: still busy after " + SettleSeconds + " s"); return; }
                 Thread.Sleep(1);
             }
         }

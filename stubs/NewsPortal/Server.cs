@@ -26,7 +26,7 @@ public class Server : IDisposable
     private const string Format = "yyyyMMddHHmmss";
     private static readonly JsonSerializerOptions Options = new JsonSerializerOptions
     {
-        Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping, PropertyNameCaseInsensitive = true, IncludeFields = true
+        Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping, IncludeFields = true
     };
     // Id: 0 no {id}, 1 {id} needed, 2 {id} optional.
     private readonly Dictionary<string, (int Id, Func<int?, Query, object> Answer)> routes = new(StringComparer.OrdinalIgnoreCase);
@@ -35,11 +35,11 @@ public class Server : IDisposable
     private TcpListener listener;
     private Data data;
 
-    /// <summary>A server on port (0: a free one) reading data.json and media/ from directory, by default this assembly's.</summary>
-    public Server(int port, string directory = null)
+    /// <summary>A server on port (0: a free one) reading data.json and media/ from this assembly's directory.</summary>
+    public Server(int port)
     {
         this.Port = port;
-        this.directory = directory ?? Path.GetDirectoryName(typeof(Server).Assembly.Location);
+        this.directory = Path.GetDirectoryName(typeof(Server).Assembly.Location);
         foreach (var names in new[] { "article Article Articles Article", "gallery Gallery Galleries Gallery",
             "multimedia Multimedia Multimedia Multimedia", "magazine MagazineArticle MagazineArticles Magazine" })
         {

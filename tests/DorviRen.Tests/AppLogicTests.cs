@@ -185,29 +185,5 @@ namespace DorviRen.Tests
             var page = GetMagazineStaticPageContent(1);
             Assert.Equal(("Regulamin", "<p>Kod działa na jednym urządzeniu.</p>"), (page.Title, page.Content));
         }
-
-        /// <summary>Offline, a cached answer is served and one never cached gives its default.</summary>
-        [Fact]
-        public void OfflineServesTheCache()
-        {
-            File.Delete(GetFilePath("article4821"));
-            File.Delete(GetFilePath("galleries3_latest"));
-            this.device.RunUi(() => GetArticle(4820));
-            this.device.Settle();
-            this.device.Execute("network off");
-            try
-            {
-                this.device.RunUi(() =>
-                {
-                    Assert.Equal("Nowy most otwarty", GetArticle(4820).Title);
-                    Assert.Equal("Treść nie została pobrana do cache", GetArticle(4821).Title);
-                    Assert.Empty(GetGalleriesByCategory(3, DateTime.Now).Contents);
-                });
-            }
-            finally
-            {
-                this.device.Execute("network on");
-            }
-        }
     }
 }

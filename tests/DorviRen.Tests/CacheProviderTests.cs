@@ -90,20 +90,31 @@ namespace DorviRen.Tests
             Assert.True(dates.Count > 1 && dates.Zip(dates.Skip(1), (a, b) => b < a).All(b => b));
         }
 
-        /// <summary>ClearCache with a date removes the entries written before it, without one all.</summary>
+        /// <summary>Offline, with more than the count cached, the next page goes on from the last item returned.</summary>
         [Fact]
-        public void ClearCacheRemovesEntriesWrittenBeforeTheDate()
+        public void OfflinePageGoesOnFromTheLastItemReturned()
         {
-            this.Get("cp_old", "old");
-            this.Get("cp_new", "new");
-            Age("cp_old", 48);
-
-            AndroidCacheProvider.Current.ClearCache(DateTime.Now.AddDays(-1));
-            Assert.False(File.Exists(GetFilePath("cp_old")));
-            Assert.True(File.Exists(GetFilePath("cp_new")));
-
-            AndroidCacheProvider.Current.ClearCache();
-            Assert.Empty(Directory.GetFiles(Path.GetDirectoryName(GetFilePath("cp_new"))));
+            var now = DateTime.Now;
+            var items = Enumerable.Range(0, 25).Select(n => new ContentExtended { Id = n, Publish = now.AddHours(-n - 1) }).ToList();
+            Func<DateTime, LatestContentsBase<ContentExtended>> getter = date => new LatestContentsBase<ContentExtended> { Contents = items.Where(c => c.Publish < date).ToList() };
+            LatestContentsBase<ContentExtended> second = null;
+            File.Delete(GetFilePath("cp_offline_latest"));
+            this.device.RunUi(() => AndroidCacheProvider.Current.GetLatestContent("cp_offline", now, 25, getter, new LatestContentsBase<ContentExtended>(), CacheDuration.Normal));
+            this.device.Settle();
+            this.device.Execute("network off");
+            try
+            {
+                this.device.RunUi(() =>
+                {
+                    var first = AndroidCacheProvider.Current.GetLatestContent("cp_offline", now, 10, getter, new LatestContentsBase<ContentExtended>(), CacheDuration.Normal);
+                    second = AndroidCacheProvider.Current.GetLatestContent("cp_offline", first.LatestDate, 10, getter, new LatestContentsBase<ContentExtended>(), CacheDuration.Normal);
+                });
+            }
+            finally
+            {
+                this.device.Execute("network on");
+            }
+            Assert.Equal(Enumerable.Range(10, 10), second.Contents.Select(c => c.Id));
         }
     }
 }

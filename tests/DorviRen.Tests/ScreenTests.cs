@@ -34,6 +34,11 @@ namespace DorviRen.Tests
             return this.device.Activity.FindViewById<WebView>(this.device.Activity.Resources.GetIdentifier(webView, "id", null)).Html;
         }
 
+        private int StripCount(string list, int row)
+        {
+            return ((Gallery)this.device.Find<ListView>(list).GetChildAt(row).FindViewById<View>(Resource.Id.categories_gallery)).RawAdapter.Count;
+        }
+
         private float ShadowPosition()
         {
             return ((TranslateAnimation)this.device.Find<View>("shadow").Animation).ToXDelta;
@@ -119,7 +124,7 @@ namespace DorviRen.Tests
             Assert.Equal(61, strip.RawAdapter.Count);
         }
 
-        /// <summary>The latest gallery at start; a gallery picked in a strip loads its description and grid.</summary>
+        /// <summary>The latest gallery at start, strips of galleries alone; a gallery picked in a strip loads its description and grid.</summary>
         [Fact]
         public void GalleriesShowLatestAndPicked()
         {
@@ -127,6 +132,7 @@ namespace DorviRen.Tests
             Assert.Contains("Otwarcie mostu", this.Html("gallery_webview"));
 
             this.device.Execute("tap camera_image");
+            Assert.Equal(4, this.StripCount("gallery_categories", 0));
             var screen = this.device.Execute("pick gallery_categories 0 1");
 
             Assert.Contains("Zdjęcia z nocy", this.Html("gallery_webview"));
@@ -149,7 +155,7 @@ namespace DorviRen.Tests
             Assert.Contains("GridView #galleries", this.device.Execute("fling switcher 0 -2000"));
         }
 
-        /// <summary>The latest video at start; a video picked in a strip is loaded.</summary>
+        /// <summary>The latest video at start, strips of videos alone; a video picked in a strip is loaded.</summary>
         [Fact]
         public void VideosShowLatestAndPicked()
         {
@@ -157,6 +163,7 @@ namespace DorviRen.Tests
             Assert.Contains("most72", this.Html("multimedia_webview"));
 
             this.device.Execute("tap video_image");
+            Assert.Equal(3, this.StripCount("multimedia_categories", 0));
             var screen = this.device.Execute("pick multimedia_categories 0 1");
 
             Assert.Contains("WebView #multimedia_webview title=\"Spacer po rynku\"", screen);

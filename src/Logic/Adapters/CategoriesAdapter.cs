@@ -18,7 +18,7 @@ namespace DorviRen.Logic.Adapters {
 		private KeyValuePair<int, string>[] categories;
         private Activity activity;
         private Action<int, View> categoryChanged;
-        private Func<int, LatestContentsBase<ContentExtended>> categoryItemsGetter;
+        private Func<int, DateTime, LatestContentsBase<ContentExtended>> categoryItemsGetter;
         private Func<int, bool> selectedChecker;
         /// <summary>
         /// Inflated rows are kept by position for the adapter's lifetime; convertView is ignored,
@@ -27,7 +27,7 @@ namespace DorviRen.Logic.Adapters {
         private Dictionary<int, LinearLayout> viewCache = new Dictionary<int,LinearLayout>();
         
 
-		public CategoriesAdapter (Activity activity, KeyValuePair<int, string>[] categories, Action<int, View> categoryChanged, Func<int, bool> selectedChecker, Func<int, LatestContentsBase<ContentExtended>> categoryItemsGetter)
+		public CategoriesAdapter (Activity activity, KeyValuePair<int, string>[] categories, Action<int, View> categoryChanged, Func<int, bool> selectedChecker, Func<int, DateTime, LatestContentsBase<ContentExtended>> categoryItemsGetter)
 		{
 			this.categories = categories;
             this.activity = activity;
@@ -106,7 +106,7 @@ namespace DorviRen.Logic.Adapters {
                 // after the row has already been returned.
                 AsyncExecutor.QueueTask(AsyncExecutor.TaskPriority.High, () =>
                 {
-                    var categoryItems = categoryItemsGetter(categoryData.Key);
+                    var categoryItems = categoryItemsGetter(categoryData.Key, DateTime.Now);
 
                     var g = layout.FindViewById<Android.Widget.Gallery>(Resource.Id.categories_gallery);
 
@@ -130,7 +130,7 @@ namespace DorviRen.Logic.Adapters {
 
                         };
 
-                        g.Adapter = new CategoryItemsAdapter(categoryData.Key, categoryItems, selectedChecker, categoryColor,
+                        g.Adapter = new CategoryItemsAdapter(categoryData.Key, categoryItems, categoryItemsGetter, selectedChecker, categoryColor,
                                                              activity);
 
 

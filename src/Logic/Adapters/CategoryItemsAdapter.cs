@@ -14,6 +14,7 @@ namespace DorviRen.Logic.Adapters
 		int id;
 		Activity activity;
 		LatestContentsBase<ContentExtended> articles;
+		Func<int, DateTime, LatestContentsBase<ContentExtended>> itemsGetter;
 		Func<int, bool> selectedChecker;
 		Color color;
 		int paddingInPixels;
@@ -22,6 +23,7 @@ namespace DorviRen.Logic.Adapters
 		public CategoryItemsAdapter(
 			int id,
 			LatestContentsBase<ContentExtended> articles,
+			Func<int, DateTime, LatestContentsBase<ContentExtended>> itemsGetter,
 			Func<int, bool> selectedChecker,
 			Color color,
 			Activity activity)
@@ -29,6 +31,7 @@ namespace DorviRen.Logic.Adapters
 			this.id = id;
 			this.activity = activity;
 			this.articles = articles;
+			this.itemsGetter = itemsGetter;
 			this.selectedChecker = selectedChecker;
 			// Convert padding in DP to padding in pixels
 			float dip = activity.Resources.DisplayMetrics.Density;
@@ -46,7 +49,7 @@ namespace DorviRen.Logic.Adapters
 		{
 			// Passing the stored LatestDate lets each load continue from the last loaded batch.
 			// The returned date becomes the starting point for the next call.
-			var data = AppLogic.GetArticlesByCategory(id, articles.LatestDate);
+			var data = itemsGetter(id, articles.LatestDate);
 			articles.LatestDate = data.LatestDate;
 			articles.Contents.AddRange(data.Contents);
 		}

@@ -134,12 +134,7 @@ namespace DorviRen.Logic.Cache
         /// offline, so the app works without a network. Any failure is logged and yields the
         /// default.
         /// </summary>
-        public T GetItem<T>(string type, Func<T> operation, T defaultValue, CacheDuration duration)
-        {
-            return GetItem(type, null, operation, defaultValue, duration);
-        }
-
-        public T GetItem<T>(string type, object id, Func<T> operation, T defaultValue, CacheDuration duration)
+        public T GetItem<T>(string type, object id, Func<T> getter, T defaultValue, CacheDuration duration)
         {
             try
             {
@@ -158,14 +153,14 @@ namespace DorviRen.Logic.Cache
                         {
                             // A fresh entry that fails to deserialize falls back to the network as
                             // if it were missing.
-                            return GetItemWithNoCache<T>(key, operation, defaultValue);
+                            return GetItemWithNoCache<T>(key, getter, defaultValue);
                         }
                     }
                     else
                     {
                         if(HasConnection)
                         {
-                            return GetItem(key, operation);
+                            return GetItem(key, getter);
                         }
                         else
                         {
@@ -176,7 +171,7 @@ namespace DorviRen.Logic.Cache
                 }
                 else
                 {
-                    return GetItemWithNoCache<T>(key, operation, defaultValue);
+                    return GetItemWithNoCache<T>(key, getter, defaultValue);
                 }
             }
             catch (Exception ex)
@@ -184,6 +179,11 @@ namespace DorviRen.Logic.Cache
                 Log.Error("cache", string.Format("Błąd przy pobieraniu: {0}{1}:{2}", type, id, ex.ToString()));
                 return defaultValue;
             }
+        }
+
+        public T GetItem<T>(string type, Func<T> operation, T defaultValue, CacheDuration duration)
+        {
+            return GetItem(type, null, operation, defaultValue, duration);
         }
 
         /// <summary>
@@ -316,8 +316,8 @@ namespace DorviRen.Logic.Cache
                     {
                         // Offline, the cached list is filtered and re-sorted locally; no paging
                         // happens.
-                        var tmp = oldContent.Where(c => c.Publish < date).OrderByDescending(c => c.Publish);
-                        return new LatestContentsBase<T>{ LatestDate = tmp.Any() ? tmp.Last().Publish : date, Contents = tmp.Take(count).ToList()} ;
+                        var tmp = oldContent.Where(c => c.Publish < date).OrderByDescending(c => c.Publish).Take(count).ToList();
+                        return new LatestContentsBase<T>{ LatestDate = tmp.Any() ? tmp.Last().Publish : date, Contents = tmp} ;
                     }
                 }
                 catch
