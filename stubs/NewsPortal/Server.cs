@@ -1,4 +1,4 @@
-// Stand-in of the news portal's server (see README): answers /work/shared/api.md from data.json and media/.
+// Stand-in of the news portal's server (see README): answers the API that AppLogic reads from data.json and media/.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
