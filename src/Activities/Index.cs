@@ -143,6 +143,7 @@ namespace DorviRen.Activities
 
         private void ChangeArticle(int id, View currentView)
         {
+            this.currentArticleId = id;
             AsyncExecutor.QueueTask(AsyncExecutor.TaskPriority.High, () =>
                 {
                     Article article = AppLogic.GetArticle(id);

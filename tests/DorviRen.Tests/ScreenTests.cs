@@ -97,7 +97,7 @@ namespace DorviRen.Tests
             Assert.True(this.ShadowPosition() < underCamera);
         }
 
-        /// <summary>A picked article is loaded and its label takes the category's colour; the one before goes black.</summary>
+        /// <summary>A picked article is loaded and its label takes the category's colour, also when rendered again; the one before goes black.</summary>
         [Fact]
         public void PickingArticleLoadsAndHighlightsIt()
         {
@@ -108,6 +108,11 @@ namespace DorviRen.Tests
             Assert.Contains("WebView #article_webview title=\"Szczyt w Brukseli\"", screen);
             Assert.Contains("TextView #TitleText \"Szczyt w Brukseli\" bg=#047BBC", screen);
             Assert.Contains("TextView #TitleText \"Budżet miasta\" bg=#000000", screen);
+
+            var strip = (Gallery)this.device.Find<ListView>("article_categories").GetChildAt(1).FindViewById<View>(Resource.Id.categories_gallery);
+            View again = null;
+            this.device.RunUi(() => again = strip.RawAdapter.GetView(0, null, strip));
+            Assert.Equal("#047BBC", again.FindViewById<TextView>(Resource.Id.TitleText).BackgroundColor.ToString());
         }
 
         /// <summary>Near the end of a strip, its older articles are appended.</summary>

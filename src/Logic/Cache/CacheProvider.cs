@@ -314,8 +314,8 @@ namespace DorviRen.Logic.Cache
                     }
                     else
                     {
-                        // Offline, the cached list is filtered and re-sorted locally; no paging
-                        // happens.
+                        // Offline, the cached list is filtered and re-sorted locally, one page at
+                        // a time.
                         var tmp = oldContent.Where(c => c.Publish < date).OrderByDescending(c => c.Publish).Take(count).ToList();
                         return new LatestContentsBase<T>{ LatestDate = tmp.Any() ? tmp.Last().Publish : date, Contents = tmp} ;
                     }
