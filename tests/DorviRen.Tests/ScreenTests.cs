@@ -34,9 +34,9 @@ namespace DorviRen.Tests
             return this.device.Activity.FindViewById<WebView>(this.device.Activity.Resources.GetIdentifier(webView, "id", null)).Html;
         }
 
-        private int StripCount(string list, int row)
+        private Gallery Strip(string list, int row)
         {
-            return ((Gallery)this.device.Find<ListView>(list).GetChildAt(row).FindViewById<View>(Resource.Id.categories_gallery)).RawAdapter.Count;
+            return (Gallery)this.device.Find<ListView>(list).GetChildAt(row).FindViewById<View>(Resource.Id.categories_gallery);
         }
 
         private float ShadowPosition()
@@ -109,7 +109,7 @@ namespace DorviRen.Tests
             Assert.Contains("TextView #TitleText \"Szczyt w Brukseli\" bg=#047BBC", screen);
             Assert.Contains("TextView #TitleText \"Budżet miasta\" bg=#000000", screen);
 
-            var strip = (Gallery)this.device.Find<ListView>("article_categories").GetChildAt(1).FindViewById<View>(Resource.Id.categories_gallery);
+            var strip = this.Strip("article_categories", 1);
             View again = null;
             this.device.RunUi(() => again = strip.RawAdapter.GetView(0, null, strip));
             Assert.Equal("#047BBC", again.FindViewById<TextView>(Resource.Id.TitleText).BackgroundColor.ToString());
@@ -120,7 +120,7 @@ namespace DorviRen.Tests
         public void StripAppendsOlderArticlesNearItsEnd()
         {
             this.Start();
-            var strip = (Gallery)this.device.Find<ListView>("article_categories").GetChildAt(2).FindViewById<View>(Resource.Id.categories_gallery);
+            var strip = this.Strip("article_categories", 2);
             Assert.Equal(50, strip.RawAdapter.Count);
 
             this.device.RunUi(() => strip.RawAdapter.GetView(45, null, strip));
@@ -137,7 +137,7 @@ namespace DorviRen.Tests
             Assert.Contains("Otwarcie mostu", this.Html("gallery_webview"));
 
             this.device.Execute("tap camera_image");
-            Assert.Equal(4, this.StripCount("gallery_categories", 0));
+            Assert.Equal(4, this.Strip("gallery_categories", 0).RawAdapter.Count);
             var screen = this.device.Execute("pick gallery_categories 0 1");
 
             Assert.Contains("Zdjęcia z nocy", this.Html("gallery_webview"));
@@ -168,7 +168,7 @@ namespace DorviRen.Tests
             Assert.Contains("most72", this.Html("multimedia_webview"));
 
             this.device.Execute("tap video_image");
-            Assert.Equal(3, this.StripCount("multimedia_categories", 0));
+            Assert.Equal(3, this.Strip("multimedia_categories", 0).RawAdapter.Count);
             var screen = this.device.Execute("pick multimedia_categories 0 1");
 
             Assert.Contains("WebView #multimedia_webview title=\"Spacer po rynku\"", screen);
