@@ -347,6 +347,7 @@ namespace DorviRen.Activities
             AsyncExecutor.QueueTask(AsyncExecutor.TaskPriority.High, () =>
                 {
                     Multimedia multimedia = AppLogic.GetLatestMultimedia();
+                    this.currentMultimediaId = multimedia.Id;
 
                     this.RunOnUiThread(() =>
                         {

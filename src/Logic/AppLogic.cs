@@ -214,7 +214,7 @@ namespace DorviRen.Logic
         public static Article GetArticle(int id, bool next = false, bool previous = false)
         {
             var cachedArticle = AndroidCacheProvider.Current.GetItem("article",
-                id, () =>
+                id + (previous ? "_previous" : string.Empty) + (next ? "_next" : string.Empty), () =>
                 {
                     var result = JsonValue.Parse(DownloadString(string.Format("api/GetArticle/{0}?previous={1}&next={2}", id, previous, next)));
                     var article = new Article();
@@ -281,7 +281,7 @@ namespace DorviRen.Logic
         public static Gallery GetGallery(int id, bool next = false, bool previous = false)
         {
             var cachedGallery = AndroidCacheProvider.Current.GetItem("gallery",
-                    id, () =>
+                    id + (previous ? "_previous" : string.Empty) + (next ? "_next" : string.Empty), () =>
                     {
                         var result = JsonValue.Parse(DownloadString(string.Format("api/GetGallery/{0}?previous={1}&next={2}", id, previous, next)));
                         var gallery = new Gallery();
@@ -365,7 +365,7 @@ namespace DorviRen.Logic
         public static Multimedia GetMultimedia(int id, bool next = false, bool previous = false)
         {
             var cachedMultimedia = AndroidCacheProvider.Current.GetItem("multimediaitem",
-                    id, () =>
+                    id + (previous ? "_previous" : string.Empty) + (next ? "_next" : string.Empty), () =>
                     {
                         var result = JsonValue.Parse(DownloadString(string.Format("api/GetMultimedia/{0}?previous={1}&next={2}", id, previous, next)));
                         var multimedia = new Multimedia();
@@ -496,11 +496,11 @@ namespace DorviRen.Logic
                 updateDirectoryFilter.AddAction("android.intent.action.MEDIA_MOUNTED");
                 updateDirectoryFilter.AddAction("android.intent.action.MEDIA_REMOVED");
 
-                activityBase.RegisterReceiver(new SDCardBroadcastReceiver(), updateDirectoryFilter);
+                activityBase.ApplicationContext.RegisterReceiver(new SDCardBroadcastReceiver(), updateDirectoryFilter);
 
                 var networkFilter = new IntentFilter();
                 networkFilter.AddAction("android.net.conn.CONNECTIVITY_CHANGE");
-                activityBase.RegisterReceiver(new NetworkBroadcastReceiver(), networkFilter);
+                activityBase.ApplicationContext.RegisterReceiver(new NetworkBroadcastReceiver(), networkFilter);
 
                 SetupNetworkConnection(activityBase);
             }

@@ -105,6 +105,8 @@ public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdap
     public abstract long GetItemId(int position);
     public abstract View GetView(int position, View convertView, ViewGroup parent);
     public virtual bool IsEnabled(int position) => true;
+    internal event Action DataSetChanged;
+    public void NotifyDataSetChanged() => DataSetChanged?.Invoke();
 }
 
 public abstract class BaseAdapter<T> : BaseAdapter
@@ -124,7 +126,7 @@ public class ArrayAdapter<T> : BaseAdapter<T>
     public override View GetView(int position, View convertView, ViewGroup parent) => new TextView(Context) { Text = objects[position]?.ToString() };
 }
 
-// On a draw pass after its adapter is set, asks the adapter for the item views that fit (from position 0) and keeps them as children.
+// On a draw pass after its adapter is set or its data changes, asks the adapter for the item views that fit (from position 0) and keeps them as children.
 public abstract class AdapterView : ViewGroup
 {
     public class ItemClickEventArgs : EventArgs
@@ -142,11 +144,26 @@ public abstract class AdapterView : ViewGroup
     public event EventHandler<ItemClickEventArgs> ItemClick;
     public int SelectedItemPosition { get; private set; } = -1;
     public virtual void SetSelection(int position) => SelectedItemPosition = position;
+    // The item count the view knows of, as Android's: taken when the adapter is set and on its data-set-changed notice.
+    public int Count { get; private set; }
 
     public IAdapter RawAdapter
     {
         get => adapter;
-        set { adapter = value; dataChanged = true; SelectedItemPosition = this is Gallery && value?.Count > 0 ? 0 : -1; }
+        set
+        {
+            if (adapter is BaseAdapter old) old.DataSetChanged -= DataSetChanged;
+            adapter = value;
+            if (value is BaseAdapter changing) changing.DataSetChanged += DataSetChanged;
+            DataSetChanged();
+            SelectedItemPosition = this is Gallery && value?.Count > 0 ? 0 : -1;
+        }
+    }
+
+    void DataSetChanged()
+    {
+        dataChanged = true;
+        Count = adapter?.Count ?? 0;
     }
 
     public bool PerformItemClick(View view, int position, long id)

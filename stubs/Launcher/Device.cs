@@ -210,7 +210,7 @@ namespace Launcher
                     foreach (Match m in Regex.Matches(web.Html, "<img[^>]*\\ssrc=[\"']([^\"']*)", RegexOptions.IgnoreCase)) sb.Append(" img=").Append(m.Groups[1].Value);
                     break;
                 case AdapterView a:
-                    sb.Append($" items={a.ChildCount}/{a.RawAdapter?.Count ?? 0}");
+                    sb.Append($" items={a.ChildCount}/{a.Count}");
                     if (a.SelectedItemPosition >= 0) sb.Append(" selected=").Append(a.SelectedItemPosition);
                     break;
             }

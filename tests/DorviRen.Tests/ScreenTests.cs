@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Http;
 using Android.Views;
 using Android.Views.Animations;
 using Android.Webkit;
@@ -115,18 +117,29 @@ namespace DorviRen.Tests
             Assert.Equal("#047BBC", again.FindViewById<TextView>(Resource.Id.TitleText).BackgroundColor.ToString());
         }
 
-        /// <summary>Near the end of a strip, its older articles are appended.</summary>
+        /// <summary>Near the end of a strip, its older articles are appended and the strip is told; after a failed load a later one runs.</summary>
         [Fact]
         public void StripAppendsOlderArticlesNearItsEnd()
         {
             this.Start();
             var strip = this.Strip("article_categories", 2);
-            Assert.Equal(50, strip.RawAdapter.Count);
+            Assert.Equal(50, strip.Count);
 
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", 1);
+            try
+            {
+                this.device.RunUi(() => strip.RawAdapter.GetView(45, null, strip));
+                this.device.Settle();
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = HttpClient.DefaultProxy;
+            }
+            Assert.Equal(50, strip.Count);
             this.device.RunUi(() => strip.RawAdapter.GetView(45, null, strip));
             this.device.Settle();
 
-            Assert.Equal(61, strip.RawAdapter.Count);
+            Assert.Equal(61, strip.Count);
         }
 
         /// <summary>The latest gallery at start, strips of galleries alone; a gallery picked in a strip loads its description and grid.</summary>

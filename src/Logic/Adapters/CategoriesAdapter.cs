@@ -134,10 +134,9 @@ namespace DorviRen.Logic.Adapters {
                                                              activity);
 
 
-                        // This checks the number of categories, not the number of items in this
-                        // gallery; position 1 is selected so the strip does not open on its first
-                        // item.
-                        if (this.Count > 1)
+                        // Position 1 is selected, where the gallery holds more than one item, so the
+                        // strip does not open on its first item.
+                        if (categoryItems.Contents.Count > 1)
                         {
                             g.SetSelection(1);
 

@@ -51,7 +51,11 @@ namespace DorviRen.Logic.Adapters
 			// The returned date becomes the starting point for the next call.
 			var data = itemsGetter(id, articles.LatestDate);
 			articles.LatestDate = data.LatestDate;
-			articles.Contents.AddRange(data.Contents);
+			// The gallery reads the list on the UI thread, so a new page is added and announced there.
+			if (data.Contents.Count > 0)
+			{
+				activity.RunOnUiThread(() => { articles.Contents.AddRange(data.Contents); this.NotifyDataSetChanged(); });
+			}
 		}
 
 		protected ContentExtended GetContent(int position)
@@ -62,9 +66,9 @@ namespace DorviRen.Logic.Adapters
 			if ((position + 10) >= Contents.Count && !loadingData)
 			{
 				loadingData = true;
-				// The flag is cleared only after LoadData returns, so the next prefetch can start
-				// only then.
-				AsyncExecutor.QueueTask(AsyncExecutor.TaskPriority.LoadData, () => { LoadData(); this.loadingData = false; });
+				// The flag is cleared only after LoadData ends, also when it fails, so the next
+				// prefetch can start only then.
+				AsyncExecutor.QueueTask(AsyncExecutor.TaskPriority.LoadData, LoadData, () => this.loadingData = false);
 			}
 
 			if (position < Contents.Count)
