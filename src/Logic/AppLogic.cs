@@ -103,6 +103,14 @@ namespace DorviRen.Logic
             return datetime.ToString("yyyyMMdd");
         }
 
+        /// <summary>
+        /// Cache id of an item: the id alone, with the neighbours asked for appended, e.g. "4840_previous_next"
+        /// </summary>
+        private static string GetItemKey(int id, bool previous, bool next)
+        {
+            return id + (previous ? "_previous" : string.Empty) + (next ? "_next" : string.Empty);
+        }
+
         #endregion
 
         #region Public Methods
@@ -214,7 +222,7 @@ namespace DorviRen.Logic
         public static Article GetArticle(int id, bool next = false, bool previous = false)
         {
             var cachedArticle = AndroidCacheProvider.Current.GetItem("article",
-                id + (previous ? "_previous" : string.Empty) + (next ? "_next" : string.Empty), () =>
+                GetItemKey(id, previous, next), () =>
                 {
                     var result = JsonValue.Parse(DownloadString(string.Format("api/GetArticle/{0}?previous={1}&next={2}", id, previous, next)));
                     var article = new Article();
@@ -281,7 +289,7 @@ namespace DorviRen.Logic
         public static Gallery GetGallery(int id, bool next = false, bool previous = false)
         {
             var cachedGallery = AndroidCacheProvider.Current.GetItem("gallery",
-                    id + (previous ? "_previous" : string.Empty) + (next ? "_next" : string.Empty), () =>
+                    GetItemKey(id, previous, next), () =>
                     {
                         var result = JsonValue.Parse(DownloadString(string.Format("api/GetGallery/{0}?previous={1}&next={2}", id, previous, next)));
                         var gallery = new Gallery();
@@ -365,7 +373,7 @@ namespace DorviRen.Logic
         public static Multimedia GetMultimedia(int id, bool next = false, bool previous = false)
         {
             var cachedMultimedia = AndroidCacheProvider.Current.GetItem("multimediaitem",
-                    id + (previous ? "_previous" : string.Empty) + (next ? "_next" : string.Empty), () =>
+                    GetItemKey(id, previous, next), () =>
                     {
                         var result = JsonValue.Parse(DownloadString(string.Format("api/GetMultimedia/{0}?previous={1}&next={2}", id, previous, next)));
                         var multimedia = new Multimedia();

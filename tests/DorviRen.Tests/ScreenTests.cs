@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Http;
 using Android.Views;
 using Android.Views.Animations;
 using Android.Webkit;
@@ -125,6 +124,7 @@ namespace DorviRen.Tests
             var strip = this.Strip("article_categories", 2);
             Assert.Equal(50, strip.Count);
 
+            var proxy = WebRequest.DefaultWebProxy;
             WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", 1);
             try
             {
@@ -133,7 +133,7 @@ namespace DorviRen.Tests
             }
             finally
             {
-                WebRequest.DefaultWebProxy = HttpClient.DefaultProxy;
+                WebRequest.DefaultWebProxy = proxy;
             }
             Assert.Equal(50, strip.Count);
             this.device.RunUi(() => strip.RawAdapter.GetView(45, null, strip));
