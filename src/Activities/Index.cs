@@ -453,7 +453,7 @@ namespace DorviRen.Activities
             ChangeView(2);
 
             var gallery = AppLogic.GetGallery(galleryId);
-            this.gallery.Adapter = new ImagesAdapter2(this, 0, gallery.Images);
+            this.gallery.Adapter = new GalleryDetailsAdapter(this, 0, gallery.Images);
 
             currentGalleryPosition = gallery.Images.Select((v, i) => new { index = i, image = v.Id }).First(i => i.image == imageId).index;
 
@@ -620,11 +620,11 @@ namespace DorviRen.Activities
             }
         }
 
-        private class ImagesAdapter2 : ArrayAdapter<ArticleImage>
+        private class GalleryDetailsAdapter : ArrayAdapter<ArticleImage>
         {
             private int paddingInPixels;
 
-            public ImagesAdapter2(Context context, int textViewResourceId, IList<ArticleImage> images)
+            public GalleryDetailsAdapter(Context context, int textViewResourceId, IList<ArticleImage> images)
                 : base(context, textViewResourceId, images)
             {
                 float density = this.Context.Resources.DisplayMetrics.Density;

@@ -72,11 +72,11 @@ namespace DorviRen.Logic
 				while (options.OutWidth / scale / 2 >= width && options.OutHeight / scale / 2 >= height)
 					scale = scale * 2;
 
-				BitmapFactory.Options options2 = new BitmapFactory.Options();
-				options2.InPurgeable = true;
-				options2.InSampleSize = scale;
+				BitmapFactory.Options decodeOptions = new BitmapFactory.Options();
+				decodeOptions.InPurgeable = true;
+				decodeOptions.InSampleSize = scale;
 
-				return BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length, options2);
+				return BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length, decodeOptions);
 			}
 
 			return null;

@@ -108,15 +108,15 @@ namespace DorviRen.Logic.Adapters {
                 {
                     var categoryItems = categoryItemsGetter(categoryData.Key, DateTime.Now);
 
-                    var g = layout.FindViewById<Android.Widget.Gallery>(Resource.Id.categories_gallery);
+                    var gallery = layout.FindViewById<Android.Widget.Gallery>(Resource.Id.categories_gallery);
 
-                    var galleryLayout = (LinearLayout.LayoutParams)g.LayoutParameters;
+                    var galleryLayout = (LinearLayout.LayoutParams)gallery.LayoutParameters;
 
                 
                     // Adapter and click handler have to be attached on the UI thread.
                     activity.RunOnUiThread(() => {
 
-                        g.ItemClick += (sender, e) =>
+                        gallery.ItemClick += (sender, e) =>
                         {
 
                             var contentText = e.View.FindViewById<TextView>(Resource.Id.TitleText);
@@ -130,7 +130,7 @@ namespace DorviRen.Logic.Adapters {
 
                         };
 
-                        g.Adapter = new CategoryItemsAdapter(categoryData.Key, categoryItems, categoryItemsGetter, selectedChecker, categoryColor,
+                        gallery.Adapter = new CategoryItemsAdapter(categoryData.Key, categoryItems, categoryItemsGetter, selectedChecker, categoryColor,
                                                              activity);
 
 
@@ -138,7 +138,7 @@ namespace DorviRen.Logic.Adapters {
                         // strip does not open on its first item.
                         if (categoryItems.Contents.Count > 1)
                         {
-                            g.SetSelection(1);
+                            gallery.SetSelection(1);
 
                         }
 

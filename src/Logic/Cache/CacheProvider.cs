@@ -316,8 +316,8 @@ namespace DorviRen.Logic.Cache
                     {
                         // Offline, the cached list is filtered and re-sorted locally, one page at
                         // a time.
-                        var tmp = oldContent.Where(c => c.Publish < date).OrderByDescending(c => c.Publish).Take(count).ToList();
-                        return new LatestContentsBase<T>{ LatestDate = tmp.Any() ? tmp.Last().Publish : date, Contents = tmp} ;
+                        var contents = oldContent.Where(c => c.Publish < date).OrderByDescending(c => c.Publish).Take(count).ToList();
+                        return new LatestContentsBase<T>{ LatestDate = contents.Any() ? contents.Last().Publish : date, Contents = contents} ;
                     }
                 }
                 catch
