@@ -611,7 +611,7 @@ namespace DorviRen.Activities
 
             public TouchListener(Index activity)
             {
-                gestureDetector = new GestureDetector((GestureDetector.IOnGestureListener)activity);
+                gestureDetector = new GestureDetector(activity);
             }
 
             public bool OnTouch(View v, MotionEvent e)

@@ -24,7 +24,7 @@ namespace DorviRen.Logic
         }
 
         /// <summary>
-        /// Declared but not used by the shown methods.
+        /// Declared but not used.
         /// </summary>
         object lockObject = new object();
         int counter = 0;

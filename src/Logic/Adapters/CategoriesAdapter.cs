@@ -110,8 +110,6 @@ namespace DorviRen.Logic.Adapters {
 
                     var gallery = layout.FindViewById<Android.Widget.Gallery>(Resource.Id.categories_gallery);
 
-                    var galleryLayout = (LinearLayout.LayoutParams)gallery.LayoutParameters;
-
                 
                     // Adapter and click handler have to be attached on the UI thread.
                     activity.RunOnUiThread(() => {

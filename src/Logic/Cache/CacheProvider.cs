@@ -19,20 +19,18 @@ namespace DorviRen.Logic.Cache
         {
             // Lifetime of each cache tier, e.g. Short means an entry written at 09:00 is fresh
             // until 15:00.
-            var durations = new Dictionary<CacheDuration, TimeSpan>();
-            durations.Add(CacheDuration.VeryShort, TimeSpan.FromHours(1));
-            durations.Add(CacheDuration.Short, TimeSpan.FromHours(6));
-            durations.Add(CacheDuration.Normal, TimeSpan.FromDays(1));
-            durations.Add(CacheDuration.Long, TimeSpan.FromDays(30));
-            durations.Add(CacheDuration.VeryLong, TimeSpan.FromDays(100));
-            durationDict = durations;
+            durationDict = new Dictionary<CacheDuration, TimeSpan>
+            {
+                {CacheDuration.VeryShort, TimeSpan.FromHours(1)},
+                {CacheDuration.Short, TimeSpan.FromHours(6)},
+                {CacheDuration.Normal, TimeSpan.FromDays(1)},
+                {CacheDuration.Long, TimeSpan.FromDays(30)},
+                {CacheDuration.VeryLong, TimeSpan.FromDays(100)}
+            };
 
             // Letters and digits are always allowed; these are the only extra characters a key may
             // hold.
-            var validCharsSet = new HashSet<char>();
-            validCharsSet.Add('-');
-            validCharsSet.Add('_');
-            validChars = validCharsSet;
+            validChars = new HashSet<char> { '-', '_' };
         }
 
         protected static Dictionary<CacheDuration, TimeSpan> durationDict;
@@ -201,9 +199,8 @@ namespace DorviRen.Logic.Cache
 
                 var ids = new HashSet<int>(newContents.Select(c => c.Id));
 
-                var tots = currentContents.Where(c => (c.Publish > startDate || c.Publish < endDate) && !ids.Contains(c.Id))
-                    .Union(newContents).OrderByDescending(c => c.Publish);;
-                currentContents = tots.ToList();
+                currentContents = currentContents.Where(c => (c.Publish > startDate || c.Publish < endDate) && !ids.Contains(c.Id))
+                    .Union(newContents).OrderByDescending(c => c.Publish).ToList();
             }
 
             return currentContents;
